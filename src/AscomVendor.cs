@@ -121,10 +121,7 @@ namespace IpPbx.DCF.Provisioning.Ascom
 				return null;
 			}
 
-			// The test runs backwards: a supported name must start with the parsed type, so a
-			// partial type such as "IPBS" matches both entries, and an empty type matches
-			// everything.
-			bool isSupportedPhoneType = _supportedPhoneTypes.Any(x => x.StartsWith(userAgentData.PhoneType, StringComparison.InvariantCultureIgnoreCase));
+			bool isSupportedPhoneType = _supportedPhoneTypes.Any(x => userAgentData.PhoneType.StartsWith(x, StringComparison.InvariantCultureIgnoreCase));
 			if (!isSupportedPhoneType)
 			{
 				return null;
