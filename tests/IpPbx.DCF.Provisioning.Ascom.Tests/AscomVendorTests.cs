@@ -85,7 +85,7 @@ namespace IpPbx.DCF.Provisioning.Ascom.Tests
         public void UnknownFileGivesNullWithInfoTrace()
         {
             Assert.Null(_plugin.GetDeviceContext(_log, BaseStationAgent, "phonebook", "xml", new Dictionary<string, string>()));
-            Assert.Equal(TraceLevel.Info, _log.Traces.Single().Level);
+            Assert.Equal(TraceLevel.Info, _log.Levels.Single());
         }
 
         [Fact]
@@ -166,7 +166,7 @@ namespace IpPbx.DCF.Provisioning.Ascom.Tests
             string dectUsers = Provision("dectusers", "xml", BaseStation(Handset(" "), Handset(HandsetIpei)));
 
             Assert.Single(XDocument.Parse(dectUsers).Root.Elements("user"));
-            Assert.Contains(_log.Traces, t => t.Level == TraceLevel.Error);
+            Assert.Contains(TraceLevel.Error, _log.Levels);
         }
 
         [Fact]
@@ -322,9 +322,9 @@ namespace IpPbx.DCF.Provisioning.Ascom.Tests
 
         private sealed class RecordingLog : ILog
         {
-            public readonly List<(TraceLevel Level, string Message)> Traces = new List<(TraceLevel Level, string Message)>();
+            public readonly List<TraceLevel> Levels = new List<TraceLevel>();
 
-            public void Trace(TraceLevel level, string method, string message) => Traces.Add((level, message));
+            public void Trace(TraceLevel level, string method, string message) => Levels.Add(level);
 
             public void Trace(Stream stream, DeviceContext deviceContext)
             {
