@@ -93,18 +93,19 @@ namespace IpPbx.DCF.Provisioning.Ascom
                 // The part of the address before any query, with the file name as its last path
                 // segment.
                 var urlBase = uri.GetComponents(UriComponents.Scheme | UriComponents.UserInfo
-                    | UriComponents.Host | UriComponents.Port | UriComponents.Path, UriFormat.Unescaped);
+                    | UriComponents.Host | UriComponents.Port | UriComponents.Path, UriFormat.UriEscaped);
                 // Query and fragment are appended again after the insert, so a file name is never
                 // taken from them.
-                var urlEnd = uri.GetComponents(UriComponents.Query | UriComponents.Fragment, UriFormat.Unescaped);
-                // The last segment is the file name, e.g. 3 for "a.b"; a path ending in "/" has
+                var urlEnd = uri.GetComponents(UriComponents.Query | UriComponents.Fragment, UriFormat.UriEscaped);
+                // The last segment is the file name, e.g. 3 for "a.b", escaped like urlBase, so the
+                // lengths match when the path holds escapes such as "%20"; a path ending in "/" has
                 // "/" as its last segment, so the insert then lands before that slash.
                 int lenUrlFile = uri.Segments.Any() ? uri.Segments.Last().Length : 0;
                 int idxInsert = urlBase.Length - lenUrlFile;
 
                 // Example: ".../handset/d43_v4.6.7.bin?x=1" gives
-                // ".../handset/boot_d43_v4.6.7.bin?x=1"; the "?" is dropped, because
-                // UriComponents.Query does not include it.
+                // ".../handset/boot_d43_v4.6.7.bin?x=1"; the "?" is kept, because Query and
+                // Fragment asked for together come with their delimiters.
                 return urlBase.Insert(idxInsert, "boot_") + urlEnd;
             }
             catch (UriFormatException)
