@@ -295,37 +295,37 @@ namespace IpPbx.DCF.Provisioning.Ascom
 			bool isUsedAsSystemPhone = linkedDevice.SipConfiguration.UseAsSystemPhone;
 			if (isUsedAsSystemPhone)
 			{
-				handsetConfigFile.AddParameter(new HandsetEntry() { Id = 67, Value = "*3" });
+				handsetConfigFile.AddParameter(new HandsetEntry() { Id = (int)HandsetParameter.ConferenceCall, Value = "*3" });
 			}
-			handsetConfigFile.AddParameter(new HandsetEntry() { Id = 63, Value = isUsedAsSystemPhone ? "*7" : "R" });
-			handsetConfigFile.AddParameter(new HandsetEntry() { Id = 64, Value = isUsedAsSystemPhone ? "*8" : "R1" });
-			handsetConfigFile.AddParameter(new HandsetEntry() { Id = 65, Value = isUsedAsSystemPhone ? "*7" : "R2" });
-			handsetConfigFile.AddParameter(new HandsetEntry() { Id = 66, Value = isUsedAsSystemPhone ? "*9" : "R4" });
-			handsetConfigFile.AddParameter(new HandsetEntry() { Id = 73, Value = isUsedAsSystemPhone ? "*9U#" : "RRU#" });
-			handsetConfigFile.AddParameter(new HandsetEntry() { Id = 76, Value = isUsedAsSystemPhone ? "" : "R" });
+			handsetConfigFile.AddParameter(new HandsetEntry() { Id = (int)HandsetParameter.NewCall, Value = isUsedAsSystemPhone ? "*7" : "R" });
+			handsetConfigFile.AddParameter(new HandsetEntry() { Id = (int)HandsetParameter.EndCall, Value = isUsedAsSystemPhone ? "*8" : "R1" });
+			handsetConfigFile.AddParameter(new HandsetEntry() { Id = (int)HandsetParameter.SwitchCall, Value = isUsedAsSystemPhone ? "*7" : "R2" });
+			handsetConfigFile.AddParameter(new HandsetEntry() { Id = (int)HandsetParameter.TransferCall, Value = isUsedAsSystemPhone ? "*9" : "R4" });
+			handsetConfigFile.AddParameter(new HandsetEntry() { Id = (int)HandsetParameter.TransferToNew, Value = isUsedAsSystemPhone ? "*9U#" : "RRU#" });
+			handsetConfigFile.AddParameter(new HandsetEntry() { Id = (int)HandsetParameter.RKey, Value = isUsedAsSystemPhone ? "" : "R" });
 			// The numeric values are written as uppercase hexadecimal, for example 19 becomes "13"
 			// and 43 becomes "2B".
-			handsetConfigFile.AddParameter(new HandsetEntry() { Id = 77, Value = isUsedAsSystemPhone ? 19.ToString("X") : 0.ToString("X") });
-			handsetConfigFile.AddParameter(new HandsetEntry() { Id = 1, Value = ConvertLanguageToHandsetLanguage(langConfig.Language).ToString("X") });
+			handsetConfigFile.AddParameter(new HandsetEntry() { Id = (int)HandsetParameter.RKeyLabel, Value = isUsedAsSystemPhone ? ((int)RKeyFunction.NotUsed).ToString("X") : ((int)RKeyFunction.RKey).ToString("X") });
+			handsetConfigFile.AddParameter(new HandsetEntry() { Id = (int)HandsetParameter.Language, Value = ConvertLanguageToHandsetLanguage(langConfig.Language).ToString("X") });
 			// The date format follows the language mapping below, which returns "dd/mm/yyyy" for
 			// every listed language except EnglishUs and unlisted languages, which get
 			// "dd.mm.yyyy".
-			handsetConfigFile.AddParameter(new HandsetEntry() { Id = 2, Value = ConvertLanguageToDateFormat(langConfig.Language) }); // dateformat: dd.mm.yyyy, dd/mm/yyyy
-			handsetConfigFile.AddParameter(new HandsetEntry() { Id = 3, Value = "##10" });
-			handsetConfigFile.AddParameter(new HandsetEntry() { Id = 70, Value = "1" });
-			handsetConfigFile.AddParameter(new HandsetEntry() { Id = 71, Value = "1" });
-			handsetConfigFile.AddParameter(new HandsetEntry() { Id = 72, Value = "R0" });
+			handsetConfigFile.AddParameter(new HandsetEntry() { Id = (int)HandsetParameter.DateFormat, Value = ConvertLanguageToDateFormat(langConfig.Language) }); // dateformat: dd.mm.yyyy, dd/mm/yyyy
+			handsetConfigFile.AddParameter(new HandsetEntry() { Id = (int)HandsetParameter.VoiceMailNumber, Value = "##10" });
+			handsetConfigFile.AddParameter(new HandsetEntry() { Id = (int)HandsetParameter.Contacts, Value = "1" });
+			handsetConfigFile.AddParameter(new HandsetEntry() { Id = (int)HandsetParameter.DTMF, Value = "1" });
+			handsetConfigFile.AddParameter(new HandsetEntry() { Id = (int)HandsetParameter.DeclineCallWaiting, Value = "R0" });
 			// Keys are added after the fixed feature entries and before the label entries, in the
 			// order the configuration lists them.
 			foreach (DeviceKey deviceKey in linkedDevice.KeyConfiguration)
 			{
 				handsetConfigFile.AddKey(deviceKey);
 			}
-			handsetConfigFile.AddParameter(new HandsetEntry() { Id = 58, Value = linkedDevice.LabelConfiguration.LabelLdapShort });
-			handsetConfigFile.AddParameter(new HandsetEntry() { Id = 59, Value = 2.ToString("X") });
-			handsetConfigFile.AddParameter(new HandsetEntry() { Id = 60, Value = "..." });
-			handsetConfigFile.AddParameter(new HandsetEntry() { Id = 61, Value = 43.ToString("X") });
-			handsetConfigFile.AddParameter(new HandsetEntry() { Id = 93, Value = "1" });
+			handsetConfigFile.AddParameter(new HandsetEntry() { Id = (int)HandsetParameter.SoftkeyMiddle_Label, Value = linkedDevice.LabelConfiguration.LabelLdapShort });
+			handsetConfigFile.AddParameter(new HandsetEntry() { Id = (int)HandsetParameter.SoftkeyMiddle_Function, Value = ((int)HandsetMenu.CentralPhonebook).ToString("X") });
+			handsetConfigFile.AddParameter(new HandsetEntry() { Id = (int)HandsetParameter.SoftkeyRight_Label, Value = "..." });
+			handsetConfigFile.AddParameter(new HandsetEntry() { Id = (int)HandsetParameter.SoftkeyRight_Function, Value = ((int)HandsetMenu.CallServices).ToString("X") });
+			handsetConfigFile.AddParameter(new HandsetEntry() { Id = (int)HandsetParameter.DisplayManagementAndLocalPhonebookName, Value = "1" });
 
 			return handsetConfigFile;
 		}
