@@ -185,11 +185,11 @@ namespace IpPbx.DCF.Provisioning.Ascom
 			// Only these two content types produce output; any other type returns an empty stream.
 			// The comparison is ordinal and exact, so a value with a charset suffix would not
 			// match either branch.
-			if (deviceContext.WebContentType.Equals("text/html"))
+			if (deviceContext.WebContentType.Equals(ContextSettings.ContentTypeText))
 			{
 				GetProvisioningTextContent(defaultConfigFile, config, deviceContext, result);
 			}
-			else if (deviceContext.WebContentType.Equals("application/xml"))
+			else if (deviceContext.WebContentType.Equals(ContextSettings.ContentTypeXML))
 			{
 				GetProvisioningXmlContent(config, deviceContext, result);
 			}
@@ -230,7 +230,7 @@ namespace IpPbx.DCF.Provisioning.Ascom
 		{
 			// The text template is filled in only for master.cfg; any other file name writes
 			// nothing.
-			if (deviceContext.TemplateFileName.Equals("master.cfg"))
+			if (deviceContext.TemplateFileName.Equals(ContextSettings.MasterConfigFilename))
 			{
 				var configParams = new Dictionary<string, string>();
 				ConfigureAutoProvisioning(configParams, config);
@@ -259,21 +259,21 @@ namespace IpPbx.DCF.Provisioning.Ascom
 
 		private void GetProvisioningXmlContent(DeviceConfiguration config, DeviceContext deviceContext, Stream stream)
 		{
-			if (deviceContext.TemplateFileName.Equals("radios.xml"))
+			if (deviceContext.TemplateFileName.Equals(ContextSettings.RadiosXmlFilename))
 			{
 				Radios radios = GetRadiosConfig(config);
 				WriteToStream(stream, radios);
 				return;
 			}
 
-			if (deviceContext.TemplateFileName.Equals("dectusers.xml"))
+			if (deviceContext.TemplateFileName.Equals(ContextSettings.UsersXmlFilename))
 			{
 				Users users = GetUsersConfig(config);
 				WriteToStream(stream, users);
 				return;
 			}
 
-			if (deviceContext.TemplateFileName.Equals("handset.xml"))
+			if (deviceContext.TemplateFileName.Equals(ContextSettings.HandsetXmlFilename))
 			{
 				Handset handset = GetHandsetConfig(config);
 				WriteToStream(stream, handset);
@@ -358,7 +358,7 @@ namespace IpPbx.DCF.Provisioning.Ascom
 					PickupGroup = new PickupGroup()
 					{
 						AudioAlert = !sipConfiguration.UseAsSystemPhone & isLoggedIn && userConfiguration.CallPickupAlert.Equals("1"),
-						Notification = !sipConfiguration.UseAsSystemPhone & isLoggedIn ? "single-call-notification" : string.Empty
+						Notification = !sipConfiguration.UseAsSystemPhone & isLoggedIn ? PickupGroup.NotificationEnabled : string.Empty
 					}
 				});
 			}
