@@ -132,7 +132,7 @@ namespace IpPbx.DCF.Provisioning.Ascom
 
 		public DeviceContext BuildDeviceContext(ILog logger, ContextSettings contextSettings, UserAgentData userAgentData)
 		{
-			var deviceContext = new DeviceContext()
+			return new DeviceContext()
 			{
 				Builder = new AscomVendor(logger),
 				Scope = contextSettings.Scope,
@@ -151,13 +151,11 @@ namespace IpPbx.DCF.Provisioning.Ascom
 				Parameters = contextSettings.Parameters,
 				ProvisioningError = contextSettings.ProvisioningError
 			};
-
-			return deviceContext;
 		}
 
 		public DeviceContext BuildLinkedDeviceContext(DeviceContext masterDeviceContext, string ipei, string macAddress, string deviceTypeId, string firmwareVersion)
 		{
-			var deviceContext = new DeviceContext()
+			return new DeviceContext()
 			{
 				Builder = masterDeviceContext.Builder,
 				Scope = masterDeviceContext.Scope,
@@ -175,8 +173,6 @@ namespace IpPbx.DCF.Provisioning.Ascom
 				KeepCredentials = masterDeviceContext.KeepCredentials,
 				Parameters = masterDeviceContext.Parameters
 			};
-
-			return deviceContext;
 		}
 
 		public Stream GetProvisioning(StreamReader defaultConfigFile, DeviceConfiguration config, DeviceContext deviceContext)
@@ -250,8 +246,7 @@ namespace IpPbx.DCF.Provisioning.Ascom
 				string line;
 				while ((line = templateFile.ReadLine()) != null)
 				{
-					string convertedLine = ReplaceParams(line, configParams);
-					writer.WriteLine(convertedLine);
+					writer.WriteLine(ReplaceParams(line, configParams));
 				}
 				writer.Flush();
 			}
@@ -603,12 +598,9 @@ namespace IpPbx.DCF.Provisioning.Ascom
 			var ascomFirmwareSet = new AscomFirmwareSet();
 			foreach (FirmwareConfiguration firmwareConfiguration in firmwareConfigurations)
 			{
-				string firmwareDownloadUrl = firmwareConfiguration.DeviceFirmwareDownloadUrl;
-				string firmwareVersion = firmwareConfiguration.DeviceTargetFirmwareVersion;
-
 				// Entries are kept in the same order as the configurations; the set looks them up
 				// by device type id.
-				ascomFirmwareSet.FirmwareEntries.Add(new AscomFirmwareEntry(firmwareConfiguration.DeviceTypeId, firmwareVersion, firmwareDownloadUrl));
+				ascomFirmwareSet.FirmwareEntries.Add(new AscomFirmwareEntry(firmwareConfiguration.DeviceTypeId, firmwareConfiguration.DeviceTargetFirmwareVersion, firmwareConfiguration.DeviceFirmwareDownloadUrl));
 			}
 
 			return ascomFirmwareSet;
